@@ -54,7 +54,7 @@ namespace UnityEngine
         internal Vector3 Center { get { return transform.position + Offset; } }
         internal virtual Vector3 Offset { get { return Vector3.zero; } }
 
-        internal Vector3 ClosestPoint(Vector3 p)
+        public Vector3 ClosestPoint(Vector3 p)
         {
             Vector3 c = Center, e = Extents;
             return new Vector3(Mathf.Clamp(p.x, c.x - e.x, c.x + e.x), Mathf.Clamp(p.y, c.y - e.y, c.y + e.y), Mathf.Clamp(p.z, c.z - e.z, c.z + e.z));

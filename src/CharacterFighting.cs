@@ -1,0 +1,119 @@
+using UnityEngine;
+
+/// <summary>
+/// Punches when unarmed and shoots the held weapon otherwise. An unarmed fighter picks up a loose
+/// weapon that it reaches.
+/// </summary>
+public class CharacterFighting : MonoBehaviour
+{
+    public delegate void WeaponChange(bool hasWeapon);
+    public event WeaponChange OnWeaponChange;
+
+    [SerializeField]
+    private CharacterInformation info;
+    public float punchDamage = 20f, punchReach = 1.5f, punchForce = 300f, punchCooldown = 0.3f;
+    public float pickupReach = 1.5f;
+    public float sincePunch;
+    private float sinceDrop = 1f;
+    private Weapon weapon;
+
+    /// <summary>
+    /// False again once the held weapon is destroyed.
+    /// </summary>
+    public bool hasWeapon
+    {
+        get { return weapon != null; }
+    }
+
+    void FixedUpdate()
+    {
+        sincePunch += Time.deltaTime;
+        sinceDrop += Time.deltaTime;
+
+        // A weapon just dropped is not picked up again before it is cleared away.
+        if (hasWeapon || !info.isAlive || info.freeze || sinceDrop < 1f)
+            return;
+
+        foreach (Weapon loose in FindObjectsOfType<Weapon>())
+        {
+            if (loose.owner == null && Vector3.Distance(loose.transform.position, info.mainRig.position) < pickupReach)
+            {
+                PickupWeapon(loose, false);
+                return;
+            }
+        }
+    }
+
+    public void Attack()
+    {
+        if (!info.isAlive || info.freeze)
+            return;
+
+        if (hasWeapon)
+        {
+            weapon.transform.LookAt(info.aimHelper.aimTarget.position);
+            weapon.Shoot(info.aimHelper.aimTarget.position);
+            return;
+        }
+
+        if (sincePunch < punchCooldown)
+            return;
+        sincePunch = 0;
+
+        // The nearest part of a living rival within reach of the fist takes the punch.
+        Vector3 fist = info.holderRig.position;
+        CharacterPart target = null;
+        float nearest = punchReach;
+        foreach (Collider col in Physics.OverlapSphere(fist, punchReach))
+        {
+            CharacterPart part = col.GetComponent<CharacterPart>();
+            if (part == null)
+                continue;
+            CharacterInformation owner = part.GetComponentInParent<CharacterInformation>();
+            float distance = Vector3.Distance(fist, part.transform.position);
+            if (owner != info && owner.isAlive && distance <= nearest)
+            {
+                target = part;
+                nearest = distance;
+            }
+        }
+
+        if (target != null)
+            target.TakeDamage(punchDamage, info, (target.transform.position - fist).normalized * punchForce);
+    }
+
+    /// <summary>
+    /// A weapon already held is kept unless forcePick, which drops it for the new one.
+    /// </summary>
+    public void PickupWeapon(Weapon newWeapon, bool forcePick)
+    {
+        if (hasWeapon)
+        {
+            if (!forcePick)
+                return;
+            DropWeapon();
+        }
+
+        weapon = newWeapon;
+        weapon.owner = info;
+        weapon.transform.parent = info.holderRig.transform;
+        weapon.transform.localPosition = Vector3.zero;
+
+        if (OnWeaponChange != null)
+            OnWeaponChange(true);
+    }
+
+    public void DropWeapon()
+    {
+        if (!hasWeapon)
+            return;
+
+        weapon.owner = null;
+        weapon.transform.parent = null;
+        weapon = null;
+        sinceDrop = 0;
+
+        if (OnWeaponChange != null)
+            OnWeaponChange(false);
+    }
+}

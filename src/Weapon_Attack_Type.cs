@@ -1,0 +1,8 @@
+public enum Weapon_Attack_Type
+{
+    Single,
+    Multiple,
+    Burst,
+    Grenade,
+    Bounce
+}
