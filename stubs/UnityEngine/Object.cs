@@ -212,9 +212,11 @@ namespace UnityEngine
             }
         }
 
-        public T AddComponent<T>() where T : Component
+        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+
+        public Component AddComponent(Type type)
         {
-            T c = (T)Activator.CreateInstance(typeof(T), true);
+            Component c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
             if (c is MonoBehaviour b && activeInHierarchy) b.Activate();
             return c;
@@ -223,6 +225,8 @@ namespace UnityEngine
         public Component GetComponent(Type type) { return components.Find(c => type.IsInstanceOfType(c) && !c.destroyed); }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public bool CompareTag(string value) { return tag == value; }
+
+        public T[] GetComponents<T>() { return components.FindAll(c => c is T && !c.destroyed).ConvertAll(c => (T)(object)c).ToArray(); }
 
         public T GetComponentInChildren<T>()
         {
