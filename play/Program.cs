@@ -38,7 +38,7 @@ public static class Program
         switch (words[0])
         {
             case "click":
-                Find(words[1]).SendMessage(words[2]);
+                Find(words[1]).SendMessage(words[2], words.Length > 3 ? int.Parse(words[3]) : null);
                 break;
             case "key":
                 KeyCode key = Enum.Parse<KeyCode>(words[1], true);
@@ -75,9 +75,28 @@ public static class Program
         }
     }
 
-    static GameObject Find(string path)
+    /// <summary>
+    /// GameObject.Find's path, where "Name[2]" picks the third active child of that name.
+    /// </summary>
+    public static GameObject Find(string path)
     {
-        GameObject found = GameObject.Find(path);
+        string[] parts = path.Split('/');
+        GameObject found = GameObject.Find(parts[0]);
+        for (int i = 1; i < parts.Length && found != null; i++)
+        {
+            string[] name = parts[i].TrimEnd(']').Split('[');
+            int skip = name.Length > 1 ? int.Parse(name[1]) : 0;
+            Transform parent = found.transform;
+            found = null;
+            foreach (Transform child in parent)
+            {
+                if (child.name == name[0] && child.gameObject.activeInHierarchy && skip-- == 0)
+                {
+                    found = child.gameObject;
+                    break;
+                }
+            }
+        }
         if (found == null)
             throw new ArgumentException("no active object at " + path);
         return found;
