@@ -44,7 +44,7 @@ public class CharacterInformation : MonoBehaviour
             if (col.GetComponent<Rigidbody>() != null)
                 continue;
             Vector3 offset = mainRig.position - col.ClosestPoint(mainRig.position);
-            if (offset.y > Mathf.Abs(offset.z))
+            if (offset.y >= Mathf.Abs(offset.z))
             {
                 isGrounded = true;
                 sinceGrounded = 0;
