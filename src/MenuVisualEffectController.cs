@@ -26,7 +26,6 @@ public class MenuVisualEffectController : MonoBehaviour
             AIController ai = fighter.GetComponent<AIController>();
             ai.RegisterEnemies(demoFighters);
             ai.ResetDelay();
-            ai.enabled = true;
         }
     }
 

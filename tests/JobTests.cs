@@ -56,7 +56,10 @@ public class JobTests : GameTest
     {
         Launch();
         Click("Scene/Adventure", "ShowAdventures");
-        Assert.True(Program.Find("Scene/Adventure/Panel/Adventure0/Level1/locker").activeSelf);
+        AdventureItem forest = Game.adventureUI.items[0];
+        Assert.False(forest.items[0].locker.activeSelf);
+        Assert.True(forest.items[1].locker.activeSelf);
+        Assert.Equal("0/9", forest.lbStarCount.text);
 
         Click("Scene/Adventure/Panel/Adventure0/Level0", "ClickItem");
         Click("Scene/Ingame", "ShowSelectWeapon");
@@ -367,6 +370,13 @@ public class JobTests : GameTest
         Click("Scene/Menu", "Exit");
         Application.quitting -= onQuit;
         Assert.True(quit);
+
+        System.IO.StringWriter output = new System.IO.StringWriter();
+        System.IO.TextWriter console = System.Console.Out;
+        System.Console.SetOut(output);
+        Click("Scene/Ingame", "RateNow");
+        System.Console.SetOut(console);
+        Assert.Contains("play.google.com", output.ToString());
 
         Click("Scene/Menu", "LoadEndless");
         IngameUI ingame = Game.ingameUI;

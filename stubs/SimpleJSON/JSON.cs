@@ -40,7 +40,5 @@ namespace SimpleJSON
                 return element.ValueKind == JsonValueKind.String ? element.GetString() : element.GetRawText();
             }
         }
-
-        public override string ToString() { return Value; }
     }
 }

@@ -7,9 +7,8 @@ namespace UnityEngine
     {
         public float playbackSpeed = 1f;
         public bool useAutoRandomSeed = true;
-        public bool isPlaying { get; private set; }
 
-        public void Play() { isPlaying = true; }
+        public void Play() { }
     }
 
     public class AudioClip : Object
@@ -20,11 +19,9 @@ namespace UnityEngine
     {
         public bool playOnAwake = true;
         public bool loop;
-        public AudioClip lastPlayed { get; private set; }
-        public bool isPlaying { get; private set; }
 
-        public void Play() { isPlaying = true; }
-        public void PlayOneShot(AudioClip clip) { lastPlayed = clip; }
+        public void Play() { }
+        public void PlayOneShot(AudioClip clip) { }
     }
 
     public class Renderer : Component

@@ -17,7 +17,7 @@ namespace UnityEngine
         public float mass = 1f;
         public bool useGravity = true;
 
-        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+        public Vector3 position { get { return transform.position; } }
 
         static Vector3 Change(Vector3 force, ForceMode mode, float mass)
         {

@@ -23,7 +23,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, A, D, H, K, O, Space
+        A, D, H, K, O, Space
     }
 
     public static class Input
@@ -98,7 +98,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { Set(key, value.ToString()); }
         public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out string v) ? v : defaultValue; }
         public static void SetString(string key, string value) { Set(key, value); }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
 
         static void Set(string key, string value)
         {
