@@ -130,9 +130,9 @@ namespace UnityEngine
             if (obj is GameObject g)
             {
                 foreach (Transform child in g.transform.children.ToArray()) DestroyNow(child.gameObject);
-                foreach (Component c in g.components.ToArray()) DestroyNow(c);
                 if (g.transform.parent != null) g.transform.parent.children.Remove(g.transform);
                 g.destroyed = true;
+                foreach (Component c in g.components.ToArray()) DestroyNow(c);
                 objects.Remove(g);
                 return;
             }
