@@ -14,6 +14,7 @@ public static class Program
         Application.quitting += () => quit = true;
         SceneBuilder.Build(Array.IndexOf(args, "--mobile") >= 0);
         EngineHost.Run(1f);
+        Command(new[] { "show" });
         Console.WriteLine("Commands: click <path> <method>, key <KeyCode> [seconds], wait <seconds>, collide <path> <path>, touch <x> <y>, release, show");
 
         string line;
