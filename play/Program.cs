@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -77,29 +79,22 @@ public static class Program
     }
 
     /// <summary>
-    /// GameObject.Find's path, where "Name[2]" picks the third active child of that name.
+    /// An active object by its path from a root. Names match without their spaces, and
+    /// "Name[2]" picks the third of that name.
     /// </summary>
     public static GameObject Find(string path)
     {
-        string[] parts = path.Split('/');
-        GameObject found = GameObject.Find(parts[0]);
-        for (int i = 1; i < parts.Length && found != null; i++)
+        IEnumerable<Transform> level = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null);
+        GameObject found = null;
+        foreach (string part in path.Split('/'))
         {
-            string[] name = parts[i].TrimEnd(']').Split('[');
-            int skip = name.Length > 1 ? int.Parse(name[1]) : 0;
-            Transform parent = found.transform;
-            found = null;
-            foreach (Transform child in parent)
-            {
-                if (child.name == name[0] && child.gameObject.activeInHierarchy && skip-- == 0)
-                {
-                    found = child.gameObject;
-                    break;
-                }
-            }
+            string[] name = part.TrimEnd(']').Split('[');
+            Transform match = level.Where(t => t.name.Replace(" ", "") == name[0]).ElementAtOrDefault(name.Length > 1 ? int.Parse(name[1]) : 0);
+            if (match == null)
+                throw new ArgumentException("no active object at " + path);
+            found = match.gameObject;
+            level = match.Cast<Transform>().Where(t => t.gameObject.activeInHierarchy);
         }
-        if (found == null)
-            throw new ArgumentException("no active object at " + path);
         return found;
     }
 
