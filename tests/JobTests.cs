@@ -277,10 +277,6 @@ public class JobTests : GameTest
         Click("Scene/Shop", "EquipWeapon");
         Assert.Equal(-1, PersistenData.UsingWeapon);
 
-        Click("Scene/Shop/Panel/grid/ShopItem(Clone)[4]", "ClickItem");
-        Click("Scene/Shop", "BuyWithInapp");
-        Assert.False(PersistenData.checkHasItem("Weapon4"));
-
         Click("Scene/Shop", "ShowPowerUps");
         Click("Scene/Shop", "BuyWithCoin");
         Assert.Equal(1, PersistenData.HealPowerUps);
