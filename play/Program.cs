@@ -17,7 +17,7 @@ public static class Program
         SceneBuilder.Build(Array.IndexOf(args, "--mobile") >= 0);
         EngineHost.Run(1f);
         Command(new[] { "show" });
-        Console.WriteLine("Commands: click <path> <method>, key <KeyCode> [seconds], wait <seconds>, collide <path> <path>, touch <x> <y>, release, show");
+        Console.WriteLine("Commands: click <path> [seconds], key <KeyCode> [seconds], wait <seconds>, collide <path> <path>, touch <x> <y>, release, show");
 
         string line;
         while (!quit && (line = Console.ReadLine()) != null)
@@ -41,7 +41,7 @@ public static class Program
         switch (words[0])
         {
             case "click":
-                Find(words[1]).SendMessage(words[2], words.Length > 3 ? int.Parse(words[3]) : null);
+                Click(words[1], words.Length > 2 ? float.Parse(words[2]) : 0);
                 break;
             case "key":
                 KeyCode key = Enum.Parse<KeyCode>(words[1], true);
@@ -58,7 +58,7 @@ public static class Program
                 break;
             case "touch":
             case "release":
-                GameJoystick joystick = UnityEngine.Object.FindObjectsOfType<GameJoystick>()[0];
+                GameJoystick joystick = Find("Scene/Controller/Joystick").GetComponent<GameJoystick>();
                 PointerEventData touch = new PointerEventData();
                 if (words[0] == "release")
                     joystick.OnPointerUp(touch);
@@ -76,6 +76,23 @@ public static class Program
                 Console.WriteLine("Unknown command: " + words[0]);
                 break;
         }
+    }
+
+    /// <summary>
+    /// Presses the button at that path, found only while it shows; a held button is let go after
+    /// the seconds.
+    /// </summary>
+    public static void Click(string path, float seconds = 0)
+    {
+        SceneButton button = Find(path).GetComponent<SceneButton>();
+        if (button == null)
+            throw new ArgumentException("no button at " + path);
+        button.target.SendMessage(button.method);
+        if (string.IsNullOrEmpty(button.release))
+            return;
+        EngineHost.Frame(EngineHost.FrameTime);
+        EngineHost.Run(seconds - EngineHost.FrameTime);
+        button.target.SendMessage(button.release);
     }
 
     /// <summary>

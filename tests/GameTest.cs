@@ -22,6 +22,10 @@ public abstract class GameTest : IDisposable
         Assert.Empty(EngineHost.exceptions);
     }
 
+    protected const string Menu = "Scene/Menu/Panel/", HowToPlay = "Scene/Ingame/Panel/panelPregame/panelHowToPlay/",
+        SelectWeapon = "Scene/Ingame/Panel/panelPregame/panelSelectWeapon/", Inplay = "Scene/Ingame/Panel/panelInplay/",
+        PostGame = "Scene/Ingame/Panel/panelPostGame/", Paused = "Scene/Ingame/Panel/pausePanel/", Shop = "Scene/Shop/Panel/";
+
     protected static Game Game { get { return Game.instance; } }
     protected static CharacterInformation Player { get { return Game.instance.players[0]; } }
 
@@ -32,9 +36,15 @@ public abstract class GameTest : IDisposable
         EngineHost.Run(1f);
     }
 
-    protected static void Click(string path, string method, object argument = null)
+    /// <summary>Presses the button at that path, as the start's click does.</summary>
+    protected static void Click(string path, float seconds = 0)
     {
-        Program.Find(path).SendMessage(method, argument);
+        Program.Click(path, seconds);
+    }
+
+    protected static void NotShown(string path)
+    {
+        Assert.Throws<ArgumentException>(() => Program.Find(path));
     }
 
     protected static string Label(string path)
@@ -58,8 +68,8 @@ public abstract class GameTest : IDisposable
     /// <summary>The endless match from the menu, through the count down.</summary>
     protected static void StartEndless()
     {
-        Click("Scene/Menu", "LoadEndless");
-        Click("Scene/Ingame", "ShowSelectWeapon");
+        Click(Menu + "Endless");
+        Click(HowToPlay + "Continue");
         Wait(3.5f);
     }
 

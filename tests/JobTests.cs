@@ -14,7 +14,8 @@ public class JobTests : GameTest
         PersistenData.Coin = 120;
         Launch();
 
-        Assert.Equal("Aventura", Label("Scene/Language/lbAdventure"));
+        Assert.Equal("Aventura", Label(Menu + "Adventure/lbAdventure"));
+        Assert.DoesNotContain(Object.FindObjectsOfType<UILabel>(), l => l.text == "Pausa");
         Assert.Equal("120", Label("Scene/ShopCoin/CoinTopRight/lbCoin"));
         Assert.True(Program.Find("Scene/Menu/Panel").activeSelf);
         Assert.Equal(3, Game.dailyMission.todayMissions.Length);
@@ -43,26 +44,35 @@ public class JobTests : GameTest
         Assert.Equal("800", Label("Scene/Ingame/Panel/panelPostGame/panelEndless/lbTotalScore"));
         Assert.Equal(267, PersistenData.Coin);
 
-        Click("Scene/Ingame", "x2Coin");
+        Click(PostGame + "panelEndless/x2CoinButton");
         Assert.Equal(534, PersistenData.Coin);
-        Click("Scene/Ingame", "Replay");
+        NotShown(PostGame + "panelEndless/x2CoinButton");
+        System.IO.StringWriter output = new System.IO.StringWriter();
+        System.IO.TextWriter console = System.Console.Out;
+        System.Console.SetOut(output);
+        Click(PostGame + "Rate");
+        System.Console.SetOut(console);
+        Assert.Contains("play.google.com", output.ToString());
+        Click(PostGame + "Replay");
         Assert.True(Game.inGameplay);
-        Click("Scene/Ingame", "ToMenu");
-        Assert.True(Program.Find("Scene/Menu/Panel").activeSelf);
+        Program.Find(HowToPlay + "Continue");
     }
 
     [Fact]
     public void Adventure_LevelWonSavesStarsAndUnlocksTheNext()
     {
         Launch();
-        Click("Scene/Adventure", "ShowAdventures");
+        Click(Menu + "Adventure");
+        Click("Scene/Adventure/Panel/Close");
+        NotShown("Scene/Adventure/Panel");
+        Click(Menu + "Adventure");
         AdventureItem forest = Game.adventureUI.items[0];
         Assert.False(forest.items[0].locker.activeSelf);
         Assert.True(forest.items[1].locker.activeSelf);
         Assert.Equal("0/9", forest.lbStarCount.text);
 
-        Click("Scene/Adventure/Panel/Adventure0/Level0", "ClickItem");
-        Click("Scene/Ingame", "ShowSelectWeapon");
+        Click("Scene/Adventure/Panel/Adventure0/Level0");
+        Click(HowToPlay + "Continue");
         Wait(3.5f);
         Key(KeyCode.H);
         Wait(3);
@@ -70,10 +80,20 @@ public class JobTests : GameTest
         Assert.Equal("You win!", Label("Scene/Ingame/Panel/panelPostGame/panelAdventure/lbWinOrLoose"));
         Assert.Equal(250, PersistenData.Coin);
         Assert.Equal(new[] { 3, 0, -1 }, PersistenData.GetAdventureStars(0));
-        Assert.True(Game.ingameUI.buttonNextLevelA.activeSelf);
+        Click(PostGame + "panelAdventure/x2CoinButtonA");
+        Assert.Equal(500, PersistenData.Coin);
 
-        Click("Scene/Ingame", "NextLevel");
+        Click(PostGame + "panelAdventure/buttonNextLevelA");
         Assert.Equal("Forest-Level 2", Label("Scene/Ingame/Panel/lbWaveName"));
+        Click(HowToPlay + "Continue");
+        Wait(3.5f);
+        Player.GetComponent<CharacterHealth>().TakeDamage(1000, Game.players[1]);
+        Wait(3);
+        Assert.Equal("You lose!", Label(PostGame + "panelAdventure/lbWinOrLoose"));
+        NotShown(PostGame + "panelAdventure/buttonNextLevelA");
+        NotShown(PostGame + "panelAdventure/x2CoinButtonA");
+        Click(PostGame + "Menu");
+        Assert.True(Program.Find(Menu + "Endless").activeSelf);
     }
 
     [Fact]
@@ -119,8 +139,11 @@ public class JobTests : GameTest
     public void Touch_JoystickMovesAimsAndSits_ButtonsAttackAndJump()
     {
         Launch(true);
+        GameJoystick joystick = Game.joystickObject.GetComponent<GameJoystick>();
+        joystick.OnPointerDown(new UnityEngine.EventSystems.PointerEventData { position = new Vector2(50, 0) });
+        Wait(0.1f);
+        joystick.OnPointerUp(new UnityEngine.EventSystems.PointerEventData());
         StartEndless();
-        GameJoystick joystick = Object.FindObjectsOfType<GameJoystick>()[0];
         Rigidbody rig = Player.mainRig;
 
         joystick.OnPointerDown(new UnityEngine.EventSystems.PointerEventData { position = new Vector2(300, 0) });
@@ -135,13 +158,11 @@ public class JobTests : GameTest
         joystick.OnPointerUp(new UnityEngine.EventSystems.PointerEventData());
 
         float before = Health(Game.players[1]);
-        Click("Scene/Controller", "OnHoldButtonAttack");
-        Wait(0.5f);
-        Click("Scene/Controller", "OnReleaseButtonAttack");
+        Click(Inplay + "Attack", 0.5f);
         Assert.True(Health(Game.players[1]) < before);
 
         rig.velocity = Vector3.zero;
-        Click("Scene/Controller", "Jump");
+        Click(Inplay + "Jump");
         Assert.True(rig.velocity.y > 0);
     }
 
@@ -161,20 +182,20 @@ public class JobTests : GameTest
     {
         PersistenData.addNewPurchaseData("Weapon2");
         PersistenData.addNewPurchaseData("Weapon3");
-        PersistenData.UseWeapon(2);
         Launch();
-        Click("Scene/Menu", "LoadEndless");
-        Click("Scene/Ingame", "ShowSelectWeapon");
+        Click(Menu + "Endless");
+        Click(HowToPlay + "Continue");
         Wait(0.1f);
-        Assert.Equal(3, Object.FindObjectsOfType<SelectWeaponPrefab>().Length);
-        Click("Scene/Ingame", "StartPlayGame");
+        Assert.Equal(new[] { "No Weapon", "Rifle", "Launcher" }, Object.FindObjectsOfType<SelectWeaponPrefab>().Select(s => s.lbName.text));
+        Click(SelectWeapon + "grid/SelectWeaponItem(Clone)[1]");
+        Click(SelectWeapon + "Start");
         Wait(3.5f);
         Assert.Equal(2, Player.GetComponentInChildren<Weapon>().id);
         Weapon[] firstDrop = Object.FindObjectsOfType<Weapon>().Where(w => w.owner != Player).ToArray();
 
-        Click("Scene/Backpack/Panel/grid/BackpackItem(Clone)[1]", "ClickThisItem");
+        Click(Inplay + "Backpack/Panel/grid/BackpackItem(Clone)[1]");
         Assert.Equal(3, Player.GetComponentInChildren<Weapon>().id);
-        Assert.False(Program.Find("Scene/Backpack/Panel/grid").transform.GetChild(1).gameObject.activeSelf);
+        Assert.False(Program.Find(Inplay + "Backpack/Panel/grid").transform.GetChild(1).gameObject.activeSelf);
 
         Wait(18);
         Assert.Contains(firstDrop, w => w == null);
@@ -213,19 +234,19 @@ public class JobTests : GameTest
         PersistenData.FreezePowerUps = 1;
         Launch();
         StartEndless();
-        Assert.Equal("1", Label("Scene/Ingame/Panel/gridPowerUps/PowerUp0/Count"));
+        Assert.Equal("1", Label(Inplay + "gridPowerUps/PowerUp0/Count"));
         CharacterHealth health = Player.GetComponent<CharacterHealth>();
 
         health.TakeDamage(100, Game.players[1]);
-        Click("Scene/Controller", "UseHealthPowerUp");
+        Click(Inplay + "gridPowerUps/PowerUp0");
         Assert.Equal(1, Health(Player));
-        Assert.False(Game.ingameUI.lbPowerUpCount[0].transform.parent.gameObject.activeSelf);
+        NotShown(Inplay + "gridPowerUps/PowerUp0");
 
-        Click("Scene/Controller", "UseImmoPowerUp");
+        Click(Inplay + "gridPowerUps/PowerUp1");
         health.TakeDamage(100, Game.players[1]);
         Assert.Equal(1, Health(Player));
 
-        Click("Scene/Controller", "UseFreezePowerUp");
+        Click(Inplay + "gridPowerUps/PowerUp2");
         Assert.All(Game.players.Skip(1), f => Assert.True(f.freeze));
         Wait(3.2f);
         Assert.All(Game.players.Skip(1), f => Assert.False(f.freeze));
@@ -238,21 +259,22 @@ public class JobTests : GameTest
     public void Pause_StopsTheGame_ResumeAndQuitToMenu()
     {
         Launch();
-        Click("Scene/Menu", "LoadEndless");
-        Click("Scene/Ingame", "ShowSelectWeapon");
-        Click("Scene/Game", "PauseGame");
-        Assert.True(Game.ingameUI.pausePanel.activeSelf);
+        Click(Menu + "Endless");
+        Click(HowToPlay + "Continue");
+        Click(Inplay + "Pause");
+        Assert.Equal("Paused", Label(Paused + "lbPausedTitle"));
         Wait(5);
         Assert.True(Player.freeze);
 
-        Click("Scene/Game", "ResumeGame");
+        Click(Paused + "Resume");
+        NotShown(Paused);
         Wait(3.5f);
         Assert.False(Player.freeze);
-        Click("Scene/Game", "PauseGame");
-        Click("Scene/Ingame", "ToMenu");
+        Click(Inplay + "Pause");
+        Click(Paused + "Menu");
         Wait(0.1f);
         Assert.Equal(1f, Time.timeScale);
-        Assert.True(Program.Find("Scene/Menu/Panel").activeSelf);
+        Assert.True(Program.Find(Menu + "Endless").activeSelf);
         Assert.DoesNotContain(Object.FindObjectsOfType<CharacterInformation>(), f => !f.isDemo);
     }
 
@@ -261,37 +283,48 @@ public class JobTests : GameTest
     {
         PersistenData.Coin = 1000;
         Launch();
-        Click("Scene/Menu", "OpenShop");
+        Click(Menu + "Shop");
         Assert.Equal(5, Object.FindObjectsOfType<ShopItemPrefab>().Length);
-        Assert.Equal("Pistol", Label("Scene/Shop/Panel/lbName"));
+        Assert.Equal("Pistol", Label(Shop + "lbName"));
+        Assert.Equal("Weapons", Label(Shop + "sprButtonWeapons/lbWeaponTab"));
 
-        Click("Scene/Shop", "BuyWithCoin");
+        Click(Shop + "groupBuy/gridBuy/buttonCoin");
         Assert.True(PersistenData.checkHasItem("Weapon0"));
         Assert.Equal(900, PersistenData.Coin);
+        NotShown(Shop + "groupBuy");
         for (int i = 0; i < 9; i++)
-            Click("Scene/Shop", "UpgradeWeapon");
-        Assert.Equal("Maximum level", Label("Scene/Shop/Panel/lbUpgradeDesc"));
+            Click(Shop + "groupUse/groupUpgrade/Upgrade");
+        Assert.Equal("Maximum level", Label(Shop + "groupWeapon/lbUpgradeDesc"));
         Assert.Equal(9, Game.weaponPool[0].Level);
-        Click("Scene/Shop", "EquipWeapon");
+        NotShown(Shop + "groupUse/groupUpgrade");
+        Click(Shop + "groupUse/buttonUse");
         Assert.Equal(0, PersistenData.UsingWeapon);
-        Click("Scene/Shop", "EquipWeapon");
+        Click(Shop + "groupUse/buttonUse");
         Assert.Equal(-1, PersistenData.UsingWeapon);
+        Click(Shop + "grid/ShopItem(Clone)[1]");
+        NotShown(Shop + "groupUse");
 
-        Click("Scene/Shop", "ShowPowerUps");
-        Click("Scene/Shop", "BuyWithCoin");
+        Click(Shop + "sprButtonPowerUps");
+        Click(Shop + "groupBuy/gridBuy/buttonCoin");
         Assert.Equal(1, PersistenData.HealPowerUps);
-        Assert.Equal("1", Label("Scene/Shop/Panel/lbAmount"));
+        Assert.Equal("1", Label(Shop + "groupPowerUp/lbAmount"));
+        Click(Shop + "sprButtonWeapons");
+        Assert.Equal("Pistol", Label(Shop + "lbName"));
+        Click(Shop + "Close");
+        NotShown(Shop);
     }
 
     [Fact]
     public void CoinShop_ListsPacks_PurchaseIsUnpaid_LabelFollowsCoins()
     {
         Launch();
-        Click("Scene/ShopCoin", "Show");
+        Click("Scene/ShopCoin/CoinTopRight/Shop");
         Assert.Equal("+2000", Label("Scene/ShopCoin/Panel/Pack1/lbAmount"));
         Assert.Equal("2.99$", Label("Scene/ShopCoin/Panel/Pack1/lbPrice"));
-        Click("Scene/ShopCoin/Panel/Pack1", "ClickItem");
+        Click("Scene/ShopCoin/Panel/Pack1");
         Assert.Equal(0, PersistenData.Coin);
+        Click("Scene/ShopCoin/Panel/Close");
+        NotShown("Scene/ShopCoin/Panel");
         PersistenData.Coin += 35;
         Assert.Equal("35", Label("Scene/ShopCoin/CoinTopRight/lbCoin"));
     }
@@ -303,8 +336,8 @@ public class JobTests : GameTest
         StartEndless();
         Key(KeyCode.H);
         Wait(3);
-        Click("Scene/Ingame", "ToMenu");
-        Click("Scene/Missions", "ShowPanel");
+        Click(Inplay + "Pause");
+        Click(Paused + "Menu");
         Mission[] missions = Game.dailyMission.todayMissions;
         Mission kills = missions.First(m => m.type == MissionType.Kill);
         Assert.Equal(3, kills.CurrentProgress);
@@ -312,9 +345,13 @@ public class JobTests : GameTest
         Mission done = missions.First(m => m.type == MissionType.ClearWave);
         Game.dailyMission.AddMissionProgress(MissionType.ClearWave, 5);
         Assert.Equal(done.Amount, done.CurrentProgress);
-        Assert.True(Game.dailyMission.CollectPrize(done.missionOrder));
-        Assert.False(Game.dailyMission.CollectPrize(done.missionOrder));
+        Click(Menu + "Missions");
+        string button = "Scene/Missions/Panel/Mission" + System.Array.IndexOf(missions, done) + "/sprButton";
+        Click(button);
+        Click(button);
         Assert.Equal(done.Reward, PersistenData.Coin);
+        Click("Scene/Missions/Panel/Close");
+        NotShown("Scene/Missions/Panel");
 
         Launch();
         Assert.Equal(3, Game.dailyMission.todayMissions.First(m => m.type == MissionType.Kill).CurrentProgress);
@@ -324,9 +361,9 @@ public class JobTests : GameTest
     public void DailyReward_OnceADay()
     {
         Launch();
-        Click("Scene/DailyReward", "Collect");
+        Click("Scene/DailyReward/Panel/Claim");
         Assert.Equal(50, PersistenData.Coin);
-        Assert.Null(GameObject.Find("Scene/DailyReward/Panel"));
+        NotShown("Scene/DailyReward/Panel/Claim");
 
         Launch();
         Assert.Null(GameObject.Find("Scene/DailyReward/Panel"));
@@ -339,19 +376,21 @@ public class JobTests : GameTest
     public void Options_SoundMusicLanguageAndRestore()
     {
         Launch();
-        Click("Scene/Options", "ClickShow");
-        Click("Scene/Options", "SoundButton");
-        Click("Scene/Options", "MusicButton");
+        Click(Menu + "Options");
+        Click("Scene/Options/Panel/Sound");
+        Click("Scene/Options/Panel/Music");
         Assert.False(PersistenData.Sound);
         Assert.Equal("Off", Label("Scene/Options/Panel/lbMusic"));
 
-        Click("Scene/Options", "NextLanguageButton");
+        Click("Scene/Options/Panel/Next");
         Assert.Equal("Español", Label("Scene/Options/Panel/lbLanguage"));
-        Assert.Equal("Tienda", Label("Scene/Language/lbShop"));
+        Assert.Equal("Tienda", Label(Menu + "Shop/lbShop"));
         Assert.Equal("No", Label("Scene/Options/Panel/lbSound"));
 
-        Click("Scene/Options", "RestorePurchaseButton");
+        Click("Scene/Options/Panel/Restore");
         Assert.False(PersistenData.checkHasItem("Weapon4"));
+        Click("Scene/Options/Panel/Close");
+        NotShown("Scene/Options/Panel");
     }
 
     [Fact]
@@ -361,28 +400,24 @@ public class JobTests : GameTest
         bool quit = false;
         System.Action onQuit = () => quit = true;
         Application.quitting += onQuit;
-        Click("Scene/Menu", "ShowConfirmExit");
-        Assert.True(Game.menuUI.confirmExit.activeSelf);
-        Click("Scene/Menu", "Exit");
+        Click(Menu + "Exit");
+        Click(Menu + "confirmExit/KeepPlaying");
+        NotShown(Menu + "confirmExit");
+        Click(Menu + "Exit");
+        Assert.Equal("Do you really want to quit?", Label(Menu + "confirmExit/lbReallyWantToQuit"));
+        Click(Menu + "confirmExit/Quit");
         Application.quitting -= onQuit;
         Assert.True(quit);
 
-        System.IO.StringWriter output = new System.IO.StringWriter();
-        System.IO.TextWriter console = System.Console.Out;
-        System.Console.SetOut(output);
-        Click("Scene/Ingame", "RateNow");
-        System.Console.SetOut(console);
-        Assert.Contains("play.google.com", output.ToString());
-
-        Click("Scene/Menu", "LoadEndless");
+        Click(Menu + "Endless");
         IngameUI ingame = Game.ingameUI;
-        ingame.NextGuide();
-        ingame.NextGuide();
-        ingame.NextGuide();
+        Click(HowToPlay + "Next");
+        Click(HowToPlay + "Next");
+        Click(HowToPlay + "Next");
         Assert.Equal(ingame.guideObjects[2].gameObject, ingame.center.centeredObject);
-        ingame.NextGuide();
+        Click(HowToPlay + "Next");
         Assert.Equal(ingame.guideObjects[0].gameObject, ingame.center.centeredObject);
-        ingame.PrevGuide();
+        Click(HowToPlay + "Prev");
         Assert.Equal(ingame.guideObjects[2].gameObject, ingame.center.centeredObject);
     }
 

@@ -163,12 +163,13 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void PowerUps_WithoutStock_DoNothing()
+    public void PowerUps_WithoutStock_HaveNoSlotAndDoNothing()
     {
         Launch();
         StartEndless();
-        Click("Scene/Controller", "UseFreezePowerUp");
-        Click("Scene/Controller", "UseHealthPowerUp");
+        NotShown(Inplay + "gridPowerUps/PowerUp0");
+        Game.playerController.UseFreezePowerUp();
+        Game.playerController.UseHealthPowerUp();
         Assert.DoesNotContain(Game.players, f => f.freeze);
         Assert.Equal(0, PersistenData.FreezePowerUps);
         Assert.Equal(0, PersistenData.HealPowerUps);
@@ -205,7 +206,8 @@ public class RuleTests : GameTest
         Launch();
         Mission mission = Game.dailyMission.todayMissions[0];
         Game.dailyMission.AddMissionProgress(mission.type, 1);
-        Assert.False(Game.dailyMission.CollectPrize(0));
+        Click(Menu + "Missions");
+        Click("Scene/Missions/Panel/Mission0/sprButton");
         Assert.Equal(0, PersistenData.Coin);
 
         PlayerPrefs.SetString("MissionDay", "2000-01-01");
@@ -220,7 +222,7 @@ public class RuleTests : GameTest
         PlayerPrefs.SetString("DailyRewardDay", System.DateTime.Today.AddDays(-1).Ticks.ToString());
         Launch();
         Assert.Equal("Today", Label("Scene/DailyReward/Panel/Day1/lbDay"));
-        Click("Scene/DailyReward", "Collect");
+        Click("Scene/DailyReward/Panel/Claim");
         Assert.Equal(50, PersistenData.Coin);
         Assert.Equal(0, PersistenData.DailyRewardProgress);
     }
@@ -229,11 +231,12 @@ public class RuleTests : GameTest
     public void Language_WrapsAroundBothWays()
     {
         Launch();
-        Click("Scene/Options", "PrevLanguageButton");
+        Click(Menu + "Options");
+        Click("Scene/Options/Panel/Prev");
         Assert.Equal(1, PersistenData.Language);
-        Click("Scene/Options", "NextLanguageButton");
+        Click("Scene/Options/Panel/Next");
         Assert.Equal(0, PersistenData.Language);
-        Assert.Equal("Shop", Label("Scene/Language/lbShop"));
+        Assert.Equal("Shop", Label(Menu + "Shop/lbShop"));
     }
 
     [Fact]
@@ -241,10 +244,12 @@ public class RuleTests : GameTest
     {
         Launch();
         IAPManager store = Program.Find("Scene/Store").GetComponent<IAPManager>();
-        Click("Scene/Menu", "OpenShop");
-        Click("Scene/Shop/Panel/grid/ShopItem(Clone)[4]", "ClickItem");
-        Click("Scene/Shop", "BuyWithInapp");
+        Click(Menu + "Shop");
+        Click(Shop + "grid/ShopItem(Clone)[4]");
+        NotShown(Shop + "groupBuy/gridBuy/buttonCoin");
+        Click(Shop + "groupBuy/gridBuy/buttonInapp");
         Assert.False(PersistenData.checkHasItem("Weapon4"));
+        Assert.Equal("Not Unlocked", Label(Shop + "lbLevel"));
 
         store.PayForTest("weapon4");
         Assert.True(PersistenData.checkHasItem("Weapon4"));
