@@ -60,18 +60,20 @@ public class CharacterFighting : MonoBehaviour
             return;
         sincePunch = 0;
 
-        // The nearest part of a living rival within reach of the fist takes the punch.
+        // Of the living rivals' parts within reach of the fist, the one nearest the aim takes the
+        // punch.
         Vector3 fist = info.holderRig.position;
+        Vector3 aim = info.aimHelper.aimTarget.position;
         CharacterPart target = null;
-        float nearest = punchReach;
+        float nearest = float.MaxValue;
         foreach (Collider col in Physics.OverlapSphere(fist, punchReach))
         {
             CharacterPart part = col.GetComponent<CharacterPart>();
             if (part == null)
                 continue;
             CharacterInformation owner = part.GetComponentInParent<CharacterInformation>();
-            float distance = Vector3.Distance(fist, part.transform.position);
-            if (owner != info && owner.isAlive && distance <= nearest)
+            float distance = Vector3.Distance(aim, part.transform.position);
+            if (owner != info && owner.isAlive && Vector3.Distance(fist, part.transform.position) <= punchReach && distance < nearest)
             {
                 target = part;
                 nearest = distance;

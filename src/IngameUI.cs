@@ -306,14 +306,14 @@ public class IngameUI : GameUI
     public UIGrid gridPowerUps;
     public void ShowPowerUpCount()
     {
-        // A count of zero hides the whole slot. A non-zero count only updates the text, so a
-        // hidden slot is not shown again here.
+        // A count of zero hides the whole slot. A non-zero count shows it again with the count.
         if (PersistenData.HealPowerUps == 0)
         {
             lbPowerUpCount[0].transform.parent.gameObject.SetActive(false);
         }
         else
         {
+            lbPowerUpCount[0].transform.parent.gameObject.SetActive(true);
             lbPowerUpCount[0].text = PersistenData.HealPowerUps + "";
         }
         if (PersistenData.ImmoPowerUps == 0)
@@ -322,6 +322,7 @@ public class IngameUI : GameUI
         }
         else
         {
+            lbPowerUpCount[1].transform.parent.gameObject.SetActive(true);
             lbPowerUpCount[1].text = PersistenData.ImmoPowerUps + "";
         }
         if (PersistenData.FreezePowerUps == 0)
@@ -330,6 +331,7 @@ public class IngameUI : GameUI
         }
         else
         {
+            lbPowerUpCount[2].transform.parent.gameObject.SetActive(true);
             lbPowerUpCount[2].text = PersistenData.FreezePowerUps + "";
         }
         // Repositions the grid so hidden slots leave no gaps.

@@ -30,9 +30,16 @@ public class JobTests : GameTest
     {
         Launch();
         StartEndless();
-        Key(KeyCode.H);
-        Wait(3);
-        Assert.Equal("Wave 2", Label("Scene/Ingame/Panel/lbWaveName"));
+        for (int wave = 2; wave <= 3; wave++)
+        {
+            Key(KeyCode.H);
+            Wait(3);
+            Assert.Equal("Wave " + wave, Label("Scene/Ingame/Panel/lbWaveName"));
+            Map map = Object.FindObjectsOfType<Map>().Single();
+            for (int i = 0; i < 4; i++)
+                Assert.True(Vector3.Distance(map.spawnPosition[i].position, Game.players[i].mainRig.position) < 0.01f);
+            Assert.Equal(Vector3.zero, map.tweener.transform.position);
+        }
         Assert.Equal(1f, Time.timeScale);
 
         Bullet shot = Object.Instantiate(Game.weaponPool[0].bulletPrefab, Vector3.zero, Quaternion.identity);
@@ -40,12 +47,12 @@ public class JobTests : GameTest
         shot.SendMessage("OnCollisionEnter", new Collision(Player.mainRig.gameObject));
         Wait(3);
         Assert.False(Player.isAlive);
-        Assert.Equal("3", Label("Scene/Ingame/Panel/panelPostGame/panelEndless/lbKill"));
-        Assert.Equal("800", Label("Scene/Ingame/Panel/panelPostGame/panelEndless/lbTotalScore"));
-        Assert.Equal(267, PersistenData.Coin);
+        Assert.Equal("6", Label("Scene/Ingame/Panel/panelPostGame/panelEndless/lbKill"));
+        Assert.Equal("1600", Label("Scene/Ingame/Panel/panelPostGame/panelEndless/lbTotalScore"));
+        Assert.Equal(533, PersistenData.Coin);
 
         Click(PostGame + "panelEndless/x2CoinButton");
-        Assert.Equal(534, PersistenData.Coin);
+        Assert.Equal(1066, PersistenData.Coin);
         NotShown(PostGame + "panelEndless/x2CoinButton");
         System.IO.StringWriter output = new System.IO.StringWriter();
         System.IO.TextWriter console = System.Console.Out;
@@ -123,10 +130,14 @@ public class JobTests : GameTest
         Key(KeyCode.Space);
         Assert.Equal(0, rig.velocity.y);
 
-        Player.transform.position -= Vector3.up * 10;
-        float before = Health(Game.players[1]);
+        // Between two rivals, nearer the one behind, the punch lands on the one aimed at.
+        foreach (CharacterInformation rival in Game.players.Skip(1))
+            rival.Freeze(true);
+        Player.transform.position = new Vector3(0, 0, -0.1f);
+        float behind = Health(Game.players[1]), ahead = Health(Game.players[2]);
         Key(KeyCode.K, 0.1f);
-        Assert.True(Health(Game.players[1]) < before);
+        Assert.True(Health(Game.players[2]) < ahead);
+        Assert.Equal(behind, Health(Game.players[1]));
 
         Game.SpawnWeapon(0, Player, Vector3.zero, true);
         Wait(0.3f);
@@ -253,6 +264,15 @@ public class JobTests : GameTest
         Wait(2);
         health.TakeDamage(100, Game.players[1]);
         Assert.True(Health(Player) < 1);
+
+        // A heal bought after the last one was used up has its slot in the next match.
+        PersistenData.HealPowerUps = 1;
+        Click(Inplay + "Pause");
+        Click(Paused + "Menu");
+        StartEndless();
+        Player.GetComponent<CharacterHealth>().TakeDamage(100, Game.players[1]);
+        Click(Inplay + "gridPowerUps/PowerUp0");
+        Assert.Equal(1, Health(Player));
     }
 
     [Fact]
@@ -412,13 +432,12 @@ public class JobTests : GameTest
         Click(Menu + "Endless");
         IngameUI ingame = Game.ingameUI;
         Click(HowToPlay + "Next");
-        Click(HowToPlay + "Next");
-        Click(HowToPlay + "Next");
+        Assert.Equal(ingame.guideObjects[1].gameObject, ingame.center.centeredObject);
+        Click(HowToPlay + "Prev");
+        Click(HowToPlay + "Prev");
         Assert.Equal(ingame.guideObjects[2].gameObject, ingame.center.centeredObject);
         Click(HowToPlay + "Next");
         Assert.Equal(ingame.guideObjects[0].gameObject, ingame.center.centeredObject);
-        Click(HowToPlay + "Prev");
-        Assert.Equal(ingame.guideObjects[2].gameObject, ingame.center.centeredObject);
     }
 
     [Fact]
@@ -434,7 +453,8 @@ public class JobTests : GameTest
         Weapon pistol = Game.SpawnWeapon(0, Player, Vector3.zero, true);
         Wait(0.3f);
         LineRenderer beam = pistol.GetComponentInChildren<LineRenderer>();
-        Assert.NotEqual(beam.GetPosition(0), beam.GetPosition(1));
+        Vector3 along = (beam.GetPosition(1) - beam.GetPosition(0)).normalized;
+        Assert.True(Vector3.Distance(pistol.muzzleTransform.forward, along) < 0.01f);
 
         Bullet[] earlier = Object.FindObjectsOfType<Bullet>();
         Key(KeyCode.K);

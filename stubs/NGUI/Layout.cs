@@ -1,6 +1,6 @@
 // Stand-in for the NGUI interface library's layout (UIGrid, UIScrollView, UICenterOnChild): the
 // grid lays out its active children in order, the scroll view goes back to where it started, and
-// CenterOn moves the content so that the child is at the centre.
+// the centring centres the child nearest the centre when it is enabled, and the one CenterOn names.
 using UnityEngine;
 
 public class UIGrid : MonoBehaviour
@@ -32,7 +32,17 @@ public class UIScrollView : MonoBehaviour
 
 public class UICenterOnChild : MonoBehaviour
 {
-    public GameObject centeredObject;
+    public GameObject centeredObject { get; private set; }
+
+    void OnEnable()
+    {
+        Transform nearest = null;
+        foreach (Transform child in transform)
+            if (nearest == null || (transform.localPosition + child.localPosition).magnitude < (transform.localPosition + nearest.localPosition).magnitude)
+                nearest = child;
+        if (nearest != null)
+            CenterOn(nearest);
+    }
 
     public void CenterOn(Transform target)
     {
