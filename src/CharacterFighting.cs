@@ -72,11 +72,11 @@ public class CharacterFighting : MonoBehaviour
             if (part == null)
                 continue;
             CharacterInformation owner = part.GetComponentInParent<CharacterInformation>();
-            float distance = Vector3.Distance(aim, part.transform.position);
-            if (owner != info && owner.isAlive && Vector3.Distance(fist, part.transform.position) <= punchReach && distance < nearest)
+            float fromAim = Vector3.Distance(aim, part.transform.position);
+            if (owner != info && owner.isAlive && Vector3.Distance(fist, part.transform.position) <= punchReach && fromAim < nearest)
             {
                 target = part;
-                nearest = distance;
+                nearest = fromAim;
             }
         }
 
