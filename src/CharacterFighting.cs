@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -14,8 +15,9 @@ public class CharacterFighting : MonoBehaviour
     public float punchDamage = 20f, punchReach = 1.5f, punchForce = 300f, punchCooldown = 0.3f;
     public float pickupReach = 1.5f;
     public float sincePunch;
-    private float sinceDrop = 1f;
     private Weapon weapon;
+    // When each loose weapon was dropped: one just dropped is not picked up before it is cleared away.
+    private static readonly Dictionary<Weapon, float> droppedAt = new Dictionary<Weapon, float>();
 
     /// <summary>
     /// False again once the held weapon is destroyed.
@@ -28,14 +30,15 @@ public class CharacterFighting : MonoBehaviour
     void FixedUpdate()
     {
         sincePunch += Time.deltaTime;
-        sinceDrop += Time.deltaTime;
 
-        // A weapon just dropped is not picked up again before it is cleared away.
-        if (hasWeapon || !info.isAlive || info.freeze || sinceDrop < 1f)
+        if (hasWeapon || !info.isAlive || info.freeze)
             return;
 
         foreach (Weapon loose in FindObjectsOfType<Weapon>())
         {
+            float dropped;
+            if (droppedAt.TryGetValue(loose, out dropped) && Time.time - dropped < 1f)
+                continue;
             if (loose.owner == null && Vector3.Distance(loose.transform.position, info.mainRig.position) < pickupReach)
             {
                 PickupWeapon(loose, false);
@@ -60,8 +63,8 @@ public class CharacterFighting : MonoBehaviour
             return;
         sincePunch = 0;
 
-        // Of the living rivals' parts within reach of the fist, the one nearest the aim takes the
-        // punch.
+        // Of the living rivals' parts within reach of the fist on the aim's side, the one nearest
+        // the aim takes the punch.
         Vector3 fist = info.holderRig.position;
         Vector3 aim = info.aimHelper.aimTarget.position;
         CharacterPart target = null;
@@ -73,7 +76,8 @@ public class CharacterFighting : MonoBehaviour
                 continue;
             CharacterInformation owner = part.GetComponentInParent<CharacterInformation>();
             float fromAim = Vector3.Distance(aim, part.transform.position);
-            if (owner != info && owner.isAlive && Vector3.Distance(fist, part.transform.position) <= punchReach && fromAim < nearest)
+            if (owner != info && owner.isAlive && Vector3.Distance(fist, part.transform.position) <= punchReach && fromAim < nearest
+                && Vector3.Dot(part.transform.position - fist, aim - fist) > 0)
             {
                 target = part;
                 nearest = fromAim;
@@ -112,8 +116,13 @@ public class CharacterFighting : MonoBehaviour
 
         weapon.owner = null;
         weapon.transform.parent = null;
+        foreach (Weapon gone in new List<Weapon>(droppedAt.Keys))
+        {
+            if (gone == null)
+                droppedAt.Remove(gone);
+        }
+        droppedAt[weapon] = Time.time;
         weapon = null;
-        sinceDrop = 0;
 
         if (OnWeaponChange != null)
             OnWeaponChange(false);

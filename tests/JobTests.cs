@@ -130,14 +130,34 @@ public class JobTests : GameTest
         Key(KeyCode.Space);
         Assert.Equal(0, rig.velocity.y);
 
-        // Between two rivals, nearer the one behind, the punch lands on the one aimed at.
+        // Facing away from every rival in reach, the punch hits nothing; between two rivals,
+        // nearer the one behind, it lands on the one aimed at.
         foreach (CharacterInformation rival in Game.players.Skip(1))
             rival.Freeze(true);
-        Player.transform.position = new Vector3(0, 0, -0.1f);
         float behind = Health(Game.players[1]), ahead = Health(Game.players[2]);
+        Player.transform.position = new Vector3(0, 0, -1.2f);
+        Key(KeyCode.D);
+        Key(KeyCode.K, 0.1f);
+        Assert.Equal(behind, Health(Game.players[1]));
+        Player.transform.position = new Vector3(0, 0, -0.1f);
+        Key(KeyCode.A, 0.3f);
         Key(KeyCode.K, 0.1f);
         Assert.True(Health(Game.players[2]) < ahead);
         Assert.Equal(behind, Health(Game.players[1]));
+
+        // A rival's emptied weapon, dropped within reach, is not picked up before it is cleared.
+        Player.transform.position = new Vector3(0, 0, -1.9f);
+        Weapon emptied = Game.SpawnWeapon(2, Game.players[1], Vector3.zero, true);
+        foreach (Weapon loose in Object.FindObjectsOfType<Weapon>().Where(w => w.owner == null))
+            Object.Destroy(loose.gameObject);
+        for (int i = 0; i < 20 && emptied.owner == Game.players[1]; i++)
+        {
+            emptied.Shoot(Player.mainRig.position);
+            Wait(0.3f);
+        }
+        Assert.False(Player.GetComponent<CharacterFighting>().hasWeapon);
+        Wait(1);
+        NotShown("Scene/Controller/shootIcon");
 
         Game.SpawnWeapon(0, Player, Vector3.zero, true);
         Wait(0.3f);
@@ -312,9 +332,12 @@ public class JobTests : GameTest
         Assert.True(PersistenData.checkHasItem("Weapon0"));
         Assert.Equal(900, PersistenData.Coin);
         NotShown(Shop + "groupBuy");
+        UILabel[] weaponLabels = Program.Find(Shop + "groupWeapon").GetComponentsInChildren<UILabel>();
+        Assert.Single(weaponLabels, l => l.text == "You can upgrade this weapon");
         for (int i = 0; i < 9; i++)
             Click(Shop + "groupUse/groupUpgrade/Upgrade");
         Assert.Equal("Maximum level", Label(Shop + "groupWeapon/lbUpgradeDesc"));
+        Assert.DoesNotContain(weaponLabels, l => l.text == "You can upgrade this weapon");
         Assert.Equal(9, Game.weaponPool[0].Level);
         NotShown(Shop + "groupUse/groupUpgrade");
         Click(Shop + "groupUse/buttonUse");
@@ -328,6 +351,7 @@ public class JobTests : GameTest
         Click(Shop + "groupBuy/gridBuy/buttonCoin");
         Assert.Equal(1, PersistenData.HealPowerUps);
         Assert.Equal("1", Label(Shop + "groupPowerUp/lbAmount"));
+        Assert.False(Game.menuUI.shopItem.lbLevel.gameObject.activeInHierarchy);
         Click(Shop + "sprButtonWeapons");
         Assert.Equal("Pistol", Label(Shop + "lbName"));
         Click(Shop + "Close");

@@ -249,7 +249,7 @@ public class RuleTests : GameTest
         NotShown(Shop + "groupBuy/gridBuy/buttonCoin");
         Click(Shop + "groupBuy/gridBuy/buttonInapp");
         Assert.False(PersistenData.checkHasItem("Weapon4"));
-        Assert.Equal("Not Unlocked", Label(Shop + "lbLevel"));
+        Assert.Equal("Not Unlocked", Label(Shop + "groupWeapon/lbLevel"));
 
         store.PayForTest("weapon4");
         Assert.True(PersistenData.checkHasItem("Weapon4"));
