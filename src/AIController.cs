@@ -74,11 +74,15 @@ public class AIController : MonoBehaviour {
             }
             delayCheck -= Time.deltaTime;
             // The first check comes after 3 seconds and the rest every 2 seconds. Each check
-            // clears the damage totals. Demo fighters skip it.
+            // clears the damage totals and turns on the attacker who dealt the most. Demo
+            // fighters skip it.
             if(delayCheck <= 0) {
                 delayCheck = 2;
-                if(!info.isDemo)
-                    GetMostDamageEnemy();
+                if(!info.isDemo) {
+                    CharacterInformation attacker = GetMostDamageEnemy();
+                    if (attacker != null)
+                        targetEnemy = attacker;
+                }
             }
             if (targetEnemy == null || !targetEnemy.isAlive) {
                 step.StopRunAnimation();
@@ -99,9 +103,9 @@ public class AIController : MonoBehaviour {
             }
             else if (!fighting.hasWeapon && targetWeapon != null) {
                 ToTargetWeapon();
-                // A weapon higher than the rig and within punchRange on x is reached by jumping.
+                // A weapon higher than the rig and within punchRange on z is reached by jumping.
                 if(targetWeapon.transform.position.y > info.mainRig.position.y) {
-                    if(Mathf.Abs(targetWeapon.transform.position.x - info.mainRig.position.x) < punchRange) {
+                    if(Mathf.Abs(targetWeapon.transform.position.z - info.mainRig.position.z) < punchRange) {
                         AIJump();
                     }
                 }
@@ -111,8 +115,8 @@ public class AIController : MonoBehaviour {
             }
             if (targetEnemy != null) {
                 AimTargetStickman(targetEnemy.mainRig.position);
-                // Armed fighters shoot only when KeepRangeWithStickman left them standing inside
-                // the band. Unarmed fighters punch whenever within punchRange, even while moving.
+                // Armed fighters shoot when KeepRangeWithStickman left them standing inside the
+                // band. Any fighter attacks whenever within punchRange, even while moving.
                 if (fighting.hasWeapon && canAttack) {
                     AttackTargetStickman();
                 }

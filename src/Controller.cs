@@ -47,6 +47,11 @@ public class Controller : MonoBehaviour {
                 aimHelper.JoystickAim(joystick.Value);
             }
         }
+        // A key press lasts one frame, so it is read here and not in FixedUpdate, which may run
+        // zero or several times in a frame.
+        else if (info != null && Input.GetKeyDown(KeyCode.Space)) {
+            Jump();
+        }
     }
 
     private void FixedUpdate() {
@@ -74,9 +79,6 @@ public class Controller : MonoBehaviour {
             }
         }
         else { 
-            if (Input.GetKeyDown(KeyCode.Space)) {
-                Jump();
-            }
             if (Input.GetKey(KeyCode.A)) {
                 step.PlayRunAnimation();
                 movement.Move(1);

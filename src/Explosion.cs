@@ -62,8 +62,8 @@ public class Explosion : MonoBehaviour
 			if ((bool)component2 && damage > 0f)
 			{
 				// Linear falloff to the part's centre: radius 6 at distance 3 gives 0.5, so 80
-				// becomes 40.
-				float num2 = (radius - Vector3.Distance(base.transform.position, component2.transform.position)) / radius;
+				// becomes 40. A part whose centre lies beyond the radius takes none.
+				float num2 = Mathf.Clamp((radius - Vector3.Distance(base.transform.position, component2.transform.position)) / radius, 0f, 1f);
 				float damage = this.damage * num2;
 				component2.TakeDamage(damage, damager, Vector3.zero);
 			}
@@ -74,6 +74,6 @@ public class Explosion : MonoBehaviour
 				component3.Blow(damager);
 			}
 		}
-		CameraShakeController.Instance.AddShake(Vector3.up * 4f);
+		CameraShakeController.Instance.AddShake(Vector3.up * screenShakeForce);
 	}
 }

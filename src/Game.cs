@@ -894,10 +894,11 @@ public class GameSession
     }
 
     /// <summary>
-    /// Appends every prefab ID and shuffles the list in place.
+    /// Refills the list with every prefab ID and shuffles it in place.
     /// </summary>
     public void ResetSessionData(Map[] pool)
     {
+        availableMapIDs.Clear();
         foreach (Map follower in pool)
         {
             availableMapIDs.Add(follower.id);
@@ -907,7 +908,7 @@ public class GameSession
         while (n > 1)
         {
             n--;
-            int k = Random.Range(0, availableMapIDs.Count);
+            int k = Random.Range(0, n + 1);
             int value = availableMapIDs[k];
             availableMapIDs[k] = availableMapIDs[n];
             availableMapIDs[n] = value;

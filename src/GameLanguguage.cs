@@ -106,6 +106,11 @@ public class GameLanguguage : MonoBehaviour
 
     }
 
+    void OnDestroy()
+    {
+        PersistenData.OnLanguageChange -= this.ShowLanguage;
+    }
+
     public void ShowLanguage(int language)
     {
         // The language must be between 0 and languagePacks.Length - 1, or this indexing throws.

@@ -62,7 +62,7 @@ public class IngameUI : GameUI
             lbTimeA.text = time.ToString("0.0") + "s";
             if (game.isWinAdventureMode)
             {
-                // Worked example: 4 kills in 20 s gives 4*50 = 200, plus a 100 bonus, for 300
+                // Worked example: 4 kills in 12 s gives 4*50 = 200, plus a 100 bonus, for 300
                 // coins.
                 currentCoinEarned = info.kills * 50;
                 if (time <= 15)
@@ -71,11 +71,10 @@ public class IngameUI : GameUI
                 }
                 else
                 {
-                    // Rounding applies to the fraction before the * 100, so the bonus is 100 or 0.
-                    // It is 100 below 22.5 s and 0 from 22.5 s up. For example, 25 s gives 1 -
-                    // 10/15 = 0.33, which rounds to 0.
+                    // The bonus falls from 100 at 15 s to 0 at 30 s. For example, 25 s gives 1 -
+                    // 10/15 = 0.33, so 33.
                     float remainWaveTime = Mathf.Clamp(time - 15, 0, 15);
-                    currentCoinEarned += Mathf.RoundToInt((1 - remainWaveTime / 15)) * 100;
+                    currentCoinEarned += Mathf.RoundToInt((1 - remainWaveTime / 15) * 100);
                 }
             }
             else

@@ -19,6 +19,12 @@ public class ShopCoinUI : GameUI {
         inappManager.onPurchaseSuccess += OnPurchaseSuccess;
     }
 
+    void OnDestroy()
+    {
+        PersistenData.OnCoinChange -= ShowCoin;
+        inappManager.onPurchaseSuccess -= OnPurchaseSuccess;
+    }
+
     void Start()
     {
         ShowCoin(PersistenData.Coin);

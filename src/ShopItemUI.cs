@@ -42,6 +42,11 @@ public class ShopItemUI : GameUI
         inappManager.onPurchaseSuccess += OnPurchaseSuccess;
     }
 
+    void OnDestroy()
+    {
+        inappManager.onPurchaseSuccess -= OnPurchaseSuccess;
+    }
+
     #region Showing
     public void ShowShop()
     {
@@ -276,7 +281,11 @@ public class ShopItemUI : GameUI
 
         if (!string.IsNullOrEmpty(showingWeapon.sku) && showingWeapon.sku.Equals(sku))
         {
-            UnlockProcess();
+            // The power-up tab may be showing by now; the paid weapon is unlocked all the same.
+            if (showType == ShopItemType.Weapon)
+                UnlockProcess();
+            else
+                PersistenData.addNewPurchaseData(showingWeapon.PrefKey);
         }
     }
 

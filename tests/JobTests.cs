@@ -118,9 +118,15 @@ public class JobTests : GameTest
         Wait(0.1f);
         Assert.Equal(Game.players[1].mainRig.position, Player.aimHelper.aimTarget.position);
 
-        rig.velocity = Vector3.zero;
-        Key(KeyCode.Space);
-        Assert.True(rig.velocity.y > 0);
+        // At 120 frames a second, every other frame has no physics step; a press on either jumps.
+        for (int i = 0; i < 2; i++)
+        {
+            rig.velocity = Vector3.zero;
+            EngineHost.Press(KeyCode.Space);
+            EngineHost.Frame(1f / 120);
+            EngineHost.Release(KeyCode.Space);
+            Assert.True(rig.velocity.y > 0);
+        }
         Player.transform.position += Vector3.up * 10;
         Wait(0.3f);
         rig.velocity = Vector3.zero;
@@ -371,6 +377,12 @@ public class JobTests : GameTest
         NotShown("Scene/ShopCoin/Panel");
         PersistenData.Coin += 35;
         Assert.Equal("35", Label("Scene/ShopCoin/CoinTopRight/lbCoin"));
+
+        // A rebuilt scene leaves the old label alone.
+        UILabel old = Program.Find("Scene/ShopCoin/CoinTopRight/lbCoin").GetComponent<UILabel>();
+        Launch();
+        PersistenData.Coin = 7;
+        Assert.Equal("35", old.text);
     }
 
     [Fact]
@@ -435,6 +447,12 @@ public class JobTests : GameTest
         Assert.False(PersistenData.checkHasItem("Weapon4"));
         Click("Scene/Options/Panel/Close");
         NotShown("Scene/Options/Panel");
+
+        // A rebuilt scene leaves the old labels alone.
+        UILabel old = Program.Find(Menu + "Shop/lbShop").GetComponent<UILabel>();
+        Launch();
+        PersistenData.Language = 0;
+        Assert.Equal("Tienda", old.text);
     }
 
     [Fact]

@@ -33,8 +33,8 @@ public class RuleTests : GameTest
 
     [Theory]
     [InlineData(true, 10f, 300)]
-    [InlineData(true, 20f, 300)]
-    [InlineData(true, 25f, 200)]
+    [InlineData(true, 20f, 267)]
+    [InlineData(true, 25f, 233)]
     [InlineData(false, 10f, 0)]
     public void AdventureCoins_FiftyAKillAndATimeBonus_NothingOnALoss(bool win, float seconds, int coins)
     {
@@ -251,8 +251,11 @@ public class RuleTests : GameTest
         Assert.False(PersistenData.checkHasItem("Weapon4"));
         Assert.Equal("Not Unlocked", Label(Shop + "groupWeapon/lbLevel"));
 
+        // Paid after a switch to the power-ups tab, the weapon is unlocked and no power-up added.
+        Click(Shop + "sprButtonPowerUps");
         store.PayForTest("weapon4");
         Assert.True(PersistenData.checkHasItem("Weapon4"));
+        Assert.Equal(0, PersistenData.HealPowerUps);
         store.PayForTest("coinpack2");
         store.PayForTest("unknown");
         Assert.Equal(4500, PersistenData.Coin);
