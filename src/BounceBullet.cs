@@ -32,18 +32,18 @@ public class BounceBullet : Bullet
 		else if (collision.rigidbody)
 		{
 			Rigidbody rigidbody = collision.rigidbody;
-			CharacterPart component = rigidbody.GetComponent<CharacterPart>();
-			BombCrate component2 = rigidbody.GetComponent<BombCrate>();
-			if (component != null)
+			CharacterPart part = rigidbody.GetComponent<CharacterPart>();
+			BombCrate crate = rigidbody.GetComponent<BombCrate>();
+			if (part != null)
 			{
-				int num = 15;
-				Vector3 force = (float)num * transform.forward * 100f;
-				component.TakeDamage(damage, shooter, force);
+				float knockback = 15f;
+				Vector3 force = knockback * transform.forward * 100f;
+				part.TakeDamage(damage, shooter, force);
 				Destroy(gameObject);
 			}
-			else if (component2 != null)
+			else if (crate != null)
 			{
-				component2.Blow(shooter);
+				crate.Blow(shooter);
 			}
 		}
 	}

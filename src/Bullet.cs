@@ -28,20 +28,20 @@ public class Bullet : MonoBehaviour
 		this.shooter = shooter;
 		// Shots are pinned to the x = 0 plane. The aim point's x is also zeroed, so forward has no
 		// sideways part.
-		base.transform.position = new Vector3(0f, base.transform.position.y, base.transform.position.z);
-		Vector3 vector = base.transform.position + base.transform.forward * 5f;
-		vector.x = 0f;
-		base.transform.LookAt(vector);
+		transform.position = new Vector3(0f, transform.position.y, transform.position.z);
+		Vector3 aimPoint = transform.position + transform.forward * 5f;
+		aimPoint.x = 0f;
+		transform.LookAt(aimPoint);
 		this.damage = damage;
 		// Kept for knockback, so later rotation does not change the push direction.
-		moveDirection = base.transform.forward;
-		body.velocity = base.transform.forward * speed;
+		moveDirection = transform.forward;
+		body.velocity = transform.forward * speed;
 	}
 
 	protected virtual void FixedUpdate()
 	{
 		// Reapplied every physics step, so the bullet holds full speed and is never deflected.
-		body.velocity = base.transform.forward * speed;
+		body.velocity = transform.forward * speed;
 	}
 
 	protected virtual void OnCollisionEnter(Collision collision)
@@ -52,25 +52,25 @@ public class Bullet : MonoBehaviour
 			return;
 		}
 		// Weapons are ignored. The bullet returns early and is not destroyed.
-		if ((bool)collision.rigidbody && collision.rigidbody.GetComponent<Weapon>() != null)
+		if (collision.rigidbody && collision.rigidbody.GetComponent<Weapon>() != null)
 		{
 			return;
 		}
-		if ((bool)collision.rigidbody)
+		if (collision.rigidbody)
 		{
 			// Knockback is 15 × 100 = 1500 along the travel direction.
-			float num = 15f;
+			float knockback = 15f;
 			Rigidbody rigidbody = collision.rigidbody;
-			CharacterPart component = rigidbody.GetComponent<CharacterPart>();
-			BombCrate component2 = rigidbody.GetComponent<BombCrate>();
-			if (component != null)
+			CharacterPart part = rigidbody.GetComponent<CharacterPart>();
+			BombCrate crate = rigidbody.GetComponent<BombCrate>();
+			if (part != null)
 			{
-				Vector3 force = num * moveDirection * 100f;
-				component.TakeDamage(damage, shooter, force);
+				Vector3 force = knockback * moveDirection * 100f;
+				part.TakeDamage(damage, shooter, force);
 			}
-			else if (component2 != null)
+			else if (crate != null)
 			{
-				component2.Blow(shooter);
+				crate.Blow(shooter);
 			}
 			else if (hitpar != null)
 			{

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class Explosion : MonoBehaviour
@@ -44,34 +43,32 @@ public class Explosion : MonoBehaviour
 		{
 			source.Play();
 		}
-		base.transform.parent = null;
-		UnityEngine.Object.Destroy(base.gameObject, 5f);
+		transform.parent = null;
+		Destroy(gameObject, 5f);
 		particle.Play();
-        Collider[] array = Physics.OverlapSphere(base.transform.position, radius);
-        foreach (Collider obj in array)
+		foreach (Collider hit in Physics.OverlapSphere(transform.position, radius))
 		{
-			Rigidbody component = obj.gameObject.GetComponent<Rigidbody>();
-			if (component != null)
+			Rigidbody body = hit.gameObject.GetComponent<Rigidbody>();
+			if (body != null)
 			{
 				// Lighter bodies get a smaller share: mass 100 gets 0.2 of the force, and 500 or
 				// more gets all of it.
-				float num = Mathf.Clamp(component.mass / 500f, 0.01f, 1f);
-				component.AddExplosionForce(force * num, base.transform.position, radius, 1f, ForceMode.Impulse);
+				float massShare = Mathf.Clamp(body.mass / 500f, 0.01f, 1f);
+				body.AddExplosionForce(force * massShare, transform.position, radius, 1f, ForceMode.Impulse);
 			}
-			CharacterPart component2 = obj.gameObject.GetComponent<CharacterPart>();
-			if ((bool)component2 && damage > 0f)
+			CharacterPart part = hit.gameObject.GetComponent<CharacterPart>();
+			if (part && damage > 0f)
 			{
 				// Linear falloff to the part's centre: radius 6 at distance 3 gives 0.5, so 80
 				// becomes 40. A part whose centre lies beyond the radius takes none.
-				float num2 = Mathf.Clamp((radius - Vector3.Distance(base.transform.position, component2.transform.position)) / radius, 0f, 1f);
-				float damage = this.damage * num2;
-				component2.TakeDamage(damage, damager, Vector3.zero);
+				float falloff = Mathf.Clamp((radius - Vector3.Distance(transform.position, part.transform.position)) / radius, 0f, 1f);
+				part.TakeDamage(damage * falloff, damager, Vector3.zero);
 			}
-			BombCrate component3 = obj.gameObject.GetComponent<BombCrate>();
-			if (component3 != null)
+			BombCrate crate = hit.gameObject.GetComponent<BombCrate>();
+			if (crate != null)
 			{
 				// Chain detonation.
-				component3.Blow(damager);
+				crate.Blow(damager);
 			}
 		}
 		CameraShakeController.Instance.AddShake(Vector3.up * screenShakeForce);

@@ -24,18 +24,18 @@ public class Grenade : Bullet
 		// rigidbody. A character detonates at once. A crate is blown up while the grenade stays
 		// alive.
 		bounceCount--;
-		if ((bool)collision.rigidbody)
+		if (collision.rigidbody)
 		{
 			Rigidbody rigidbody = collision.rigidbody;
-			CharacterPart component = rigidbody.GetComponent<CharacterPart>();
-			BombCrate component2 = rigidbody.GetComponent<BombCrate>();
-			if (component != null)
+			CharacterPart part = rigidbody.GetComponent<CharacterPart>();
+			BombCrate crate = rigidbody.GetComponent<BombCrate>();
+			if (part != null)
 			{
 				Boom();
 			}
-			else if (component2 != null)
+			else if (crate != null)
 			{
-				component2.Blow(shooter);
+				crate.Blow(shooter);
 			}
 		}
 		else if (bounceCount <= 0)
