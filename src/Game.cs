@@ -46,9 +46,9 @@ public class Game : MonoBehaviour
         get
         {
             int alive = 0;
-            foreach (CharacterInformation follower in players)
+            foreach (CharacterInformation player in players)
             {
-                if (follower.isAlive)
+                if (player.isAlive)
                     alive++;
             }
 
@@ -140,10 +140,10 @@ public class Game : MonoBehaviour
         if (players == null)
             return;
 
-        foreach (CharacterInformation follower in players)
+        foreach (CharacterInformation player in players)
         {
-            if (follower != null)
-                follower.GetComponent<CharacterHealth>().OnStickmanDie -= OnStickmanDie;
+            if (player != null)
+                player.GetComponent<CharacterHealth>().OnStickmanDie -= OnStickmanDie;
         }
     }
 
@@ -312,16 +312,16 @@ public class Game : MonoBehaviour
     {
         // Destroy is deferred to the end of the frame, and the players array keeps the references
         // until SpawnPlayers overwrites them.
-        foreach (CharacterInformation follower in players)
+        foreach (CharacterInformation player in players)
         {
-            if (follower != null && follower.gameObject != null)
-                Destroy(follower.gameObject);
+            if (player != null && player.gameObject != null)
+                Destroy(player.gameObject);
         }
 
-        foreach (Weapon follower in weaponCreated)
+        foreach (Weapon weapon in weaponCreated)
         {
-            if (follower != null && follower.gameObject != null)
-                Destroy(follower.gameObject);
+            if (weapon != null && weapon.gameObject != null)
+                Destroy(weapon.gameObject);
         }
         weaponCreated.Clear();
 
@@ -336,11 +336,11 @@ public class Game : MonoBehaviour
 
         //Init Bag
         List<int> weaponIDs = new List<int>();
-        foreach (Weapon follower in weaponPool)
+        foreach (Weapon weapon in weaponPool)
         {
-            if(PersistenData.checkHasItem(follower.PrefKey))
+            if(PersistenData.checkHasItem(weapon.PrefKey))
             {
-                weaponIDs.Add(follower.id);
+                weaponIDs.Add(weapon.id);
             }
         }
 
@@ -397,7 +397,7 @@ public class Game : MonoBehaviour
             if (i == 0)
                 characterName = language.UsingPack["youhere"].Value;
             else
-                characterName = characterName = language.UsingPack["enemyhere"].Value + " " + (i + 1);
+                characterName = language.UsingPack["enemyhere"].Value + " " + (i + 1);
 
             players[i].name = characterName;
 
@@ -472,20 +472,20 @@ public class Game : MonoBehaviour
         {
             if (weaponPool[i].id == weaponID)
             {
-                Weapon follower = Instantiate(weaponPool[i], position, Quaternion.Euler(0, 90, 0));
+                Weapon weapon = Instantiate(weaponPool[i], position, Quaternion.Euler(0, 90, 0));
 
                 if (holder != null)
                 {
-                    holder.GetComponent<CharacterFighting>().PickupWeapon(follower, forcePick);
+                    holder.GetComponent<CharacterFighting>().PickupWeapon(weapon, forcePick);
                 }
                 else
                 {
                     // Set initial spin for drop weapon
-                    follower.body.AddTorque(Vector3.right * 1000000f, ForceMode.Acceleration);
+                    weapon.body.AddTorque(Vector3.right * 1000000f, ForceMode.Acceleration);
                 }
                 
-                weaponCreated.Add(follower);
-                return follower;
+                weaponCreated.Add(weapon);
+                return weapon;
             }
         }
 
@@ -529,11 +529,11 @@ public class Game : MonoBehaviour
         if (playingMap != null)
             Destroy(playingMap.gameObject);
 
-        foreach (Map follower in mapPrefabs)
+        foreach (Map map in mapPrefabs)
         {
-            if (follower.id == gameSession.currentMapID)
+            if (map.id == gameSession.currentMapID)
             {
-                playingMap = Instantiate(follower, Vector3.zero, Quaternion.identity);
+                playingMap = Instantiate(map, Vector3.zero, Quaternion.identity);
 
                 // backgroundID indexes bgSprites. Index 1 is the menu background.
                 mapBackground.sprite2D = bgSprites[playingMap.backgroundID];
@@ -623,7 +623,7 @@ public class Game : MonoBehaviour
                 if (nextGameCoro != null)
                     StopCoroutine(nextGameCoro);
 
-                nextGameCoro = StartCoroutine(coroNextWave()); ;
+                nextGameCoro = StartCoroutine(coroNextWave());
             }
         }
     }
@@ -669,10 +669,10 @@ public class Game : MonoBehaviour
 
         // BOMB CLEAN
         Bullet[] bullets = FindObjectsOfType<Bullet>();
-        foreach (Bullet follower in bullets)
+        foreach (Bullet bullet in bullets)
         {
-            if (follower != null && follower.gameObject != null)
-                Destroy(follower.gameObject);
+            if (bullet != null && bullet.gameObject != null)
+                Destroy(bullet.gameObject);
         }
 
         playerController.gameObject.SetActive(false);
@@ -719,24 +719,24 @@ public class Game : MonoBehaviour
 
         // Clear bullet
         Bullet[] bullets = FindObjectsOfType<Bullet>();
-        foreach (Bullet follower in bullets)
+        foreach (Bullet bullet in bullets)
         {
-            if (follower != null && follower.gameObject != null)
-                Destroy(follower.gameObject);
+            if (bullet != null && bullet.gameObject != null)
+                Destroy(bullet.gameObject);
         }
 
-        foreach (CharacterInformation follower in players)
+        foreach (CharacterInformation player in players)
         {
             // Weapons are dropped first so none is still held when every spawned weapon is
             // destroyed below.
-            follower.GetComponent<CharacterFighting>().DropWeapon();
-            follower.Freeze(false);
+            player.GetComponent<CharacterFighting>().DropWeapon();
+            player.Freeze(false);
         }
 
-        foreach (Weapon follower in weaponCreated)
+        foreach (Weapon weapon in weaponCreated)
         {
-            if (follower != null && follower.gameObject != null)
-                Destroy(follower.gameObject);
+            if (weapon != null && weapon.gameObject != null)
+                Destroy(weapon.gameObject);
         }
         weaponCreated.Clear();
 
@@ -772,11 +772,11 @@ public class Game : MonoBehaviour
 
         //Init Bag
         List<int> weaponIDs = new List<int>();
-        foreach (Weapon follower in weaponPool)
+        foreach (Weapon weapon in weaponPool)
         {
-            if (PersistenData.checkHasItem(follower.PrefKey))
+            if (PersistenData.checkHasItem(weapon.PrefKey))
             {
-                weaponIDs.Add(follower.id);
+                weaponIDs.Add(weapon.id);
             }
         }
 
@@ -838,20 +838,20 @@ public class Game : MonoBehaviour
                 sinceSpawnWeapon = delayTime;
 
                 // Clear previous
-                foreach (Weapon follower in previousSpawn)
+                foreach (Weapon weapon in previousSpawn)
                 {
                     // Weapons a fighter has picked up are kept.
-                    if (follower != null && follower.owner == null)
+                    if (weapon != null && weapon.owner == null)
                     {
-                        Destroy(follower.gameObject);
-                        weaponCreated.Remove(follower);
+                        Destroy(weapon.gameObject);
+                        weaponCreated.Remove(weapon);
                     }
                 }
                 previousSpawn.Clear();
 
-                foreach (Transform follower in weaponSpawns)
+                foreach (Transform spawnPoint in weaponSpawns)
                 {
-                    Weapon createdWeapon = SpawnWeapon(Random.Range(0, weaponPool.Length), null, follower.position, false);
+                    Weapon createdWeapon = SpawnWeapon(Random.Range(0, weaponPool.Length), null, spawnPoint.position, false);
                     weaponCreated.Add(createdWeapon);
                     previousSpawn.Add(createdWeapon);
                 }
@@ -869,7 +869,7 @@ public class Game : MonoBehaviour
     bool allowSpawn;
     #endregion
 
-    #region shoud he ads
+    #region Show ads
     /// <summary>
     /// Scaled time of the last interstitial. The 15 s start delays the first one.
     /// </summary>
@@ -899,9 +899,9 @@ public class GameSession
     public void ResetSessionData(Map[] pool)
     {
         availableMapIDs.Clear();
-        foreach (Map follower in pool)
+        foreach (Map map in pool)
         {
-            availableMapIDs.Add(follower.id);
+            availableMapIDs.Add(map.id);
         }
 
         int n = availableMapIDs.Count;
