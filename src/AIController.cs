@@ -70,7 +70,7 @@ public class AIController : MonoBehaviour {
                 targetWeapon = GetTargetWeapon();
             }
             if (targetEnemy == null || !targetEnemy.isAlive) {
-                targetEnemy = GetNearestTargetEnemy();
+                targetEnemy = GetRandomTargetEnemy();
             }
             delayCheck -= Time.deltaTime;
             // The first check comes after 3 seconds and the rest every 2 seconds. Each check
@@ -190,7 +190,7 @@ public class AIController : MonoBehaviour {
     /// <summary>
     /// this function picks a random living enemy, include AI controlled-stickman
     /// </summary> 
-    private CharacterInformation GetNearestTargetEnemy() {
+    private CharacterInformation GetRandomTargetEnemy() {
         // Excludes this fighter and dead ones. Returns null when nobody is left.
         List<CharacterInformation> availableList = new List<CharacterInformation>();
         foreach (CharacterInformation ene in listEnemy) {

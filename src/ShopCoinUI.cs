@@ -73,8 +73,8 @@ public class ShopCoinUI : GameUI {
         }
     }
 
-    public void ShowCoinTopRight(bool flag)
+    public void ShowCoinTopRight(bool show)
     {
-        coinTopRight.SetActive(flag);
+        coinTopRight.SetActive(show);
     }
 }

@@ -64,7 +64,7 @@ public class ShopItemUI : GameUI
     {
         Hide();
         ShowAdsManager.instance.ShowBanner();
-        ((Game)Game.instance).ShowMenuButtons();
+        Game.instance.ShowMenuButtons();
     }
 
     void Show(ShopItemType type)

@@ -145,10 +145,10 @@ public class Weapon : MonoBehaviour
             // angle in degrees between the weapon's up axis and the target normal, and
             // maxAngularVelocity 15 caps the turning.
             float direction = -Mathf.Sign(owner.aimHelper.aimTarget.localPosition.z);
-            Vector3 debugNormal = Vector3.Cross(transform.right * direction, -Vector3.right);
-            float debugAngle = Vector3.Angle(transform.up, debugNormal);
-            Vector3 debugFinalAngle = Vector3.Cross(transform.up, debugNormal);
-            body.AddTorque(debugAngle * debugFinalAngle * 500, ForceMode.Acceleration);
+            Vector3 targetNormal = Vector3.Cross(transform.right * direction, -Vector3.right);
+            float angle = Vector3.Angle(transform.up, targetNormal);
+            Vector3 axis = Vector3.Cross(transform.up, targetNormal);
+            body.AddTorque(angle * axis * 500, ForceMode.Acceleration);
         }
     }
     #endregion
@@ -208,7 +208,7 @@ public class Weapon : MonoBehaviour
     #region Attack Types
     void SingleShoot()
     {
-        Bullet magicBullet = Instantiate(bulletPrefab, muzzleTransform.position, muzzleTransform.rotation) as Bullet;
+        Bullet magicBullet = Instantiate(bulletPrefab, muzzleTransform.position, muzzleTransform.rotation);
         magicBullet.SetBullet(damage, owner);
         RecoilForce();
     }
@@ -218,7 +218,7 @@ public class Weapon : MonoBehaviour
         RecoilForce();
         for (int i = 0; i < count; i++)
         {
-            Bullet magicBullet = Instantiate(bulletPrefab, muzzleTransform.position, muzzleTransform.rotation) as Bullet;
+            Bullet magicBullet = Instantiate(bulletPrefab, muzzleTransform.position, muzzleTransform.rotation);
             magicBullet.SetBullet(damage, owner);
             // Pellets fan out by (i - count/2) * 10 degrees about x. A count of 5 gives -20..20,
             // and with integer division a count of 4 gives -20..10.
@@ -241,7 +241,7 @@ public class Weapon : MonoBehaviour
         {
             // Each burst round pushes the weapon back by another 30.
             body.AddForce(-muzzleTransform.forward * 30, ForceMode.Impulse);
-            Bullet magicBullet = Instantiate(bulletPrefab, muzzleTransform.position, muzzleTransform.rotation) as Bullet;
+            Bullet magicBullet = Instantiate(bulletPrefab, muzzleTransform.position, muzzleTransform.rotation);
             magicBullet.SetBullet(damage, owner);
             yield return new WaitForSeconds(0.05f);
         }
@@ -258,7 +258,7 @@ public class Weapon : MonoBehaviour
 
     void BounceShoot()
     {
-        Bullet magicBullet = Instantiate(bulletPrefab, muzzleTransform.position, muzzleTransform.rotation) as Bullet;
+        Bullet magicBullet = Instantiate(bulletPrefab, muzzleTransform.position, muzzleTransform.rotation);
         magicBullet.SetBullet(damage, owner);
         RecoilForce();
     }
